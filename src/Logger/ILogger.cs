@@ -12,6 +12,6 @@ namespace Logger
         /// </summary>
         /// <param name="Type">Type of log entry - Error, Info or Warning</param>
         /// <param name="Entry">The log entry itself</param>
-        void AddToLog(string Type, string Entry);
+        void Add2Log(string Type, string Entry);
     }
 }

@@ -2,9 +2,7 @@ using BRADEZO.Utility;
 using System.ComponentModel;
 using System.Windows;
 using System.Xml.Serialization;
-using BRADEZO.View.Settings.General;
 using System.Collections.ObjectModel;
-using BRADEZO.Service.UnixSocket;
 
 namespace BRADEZO.Model
 {

@@ -1,4 +1,4 @@
-using BRADEZO.Utility.ServiceHelper;
+using static BRADEZO.Utility.ServiceHelper;
 
 namespace BRADEZO.Model
 {

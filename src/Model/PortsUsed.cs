@@ -1,5 +1,3 @@
-using MahApps.Metro.Controls;
-
 namespace BRADEZO.Model
 {   
     /// <summary>

@@ -5,7 +5,6 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Collections.Generic;
 using System.Diagnostics;
-using BRADEZO.Windows.Widgets;
 
 namespace BRADEZO.Utility
 {

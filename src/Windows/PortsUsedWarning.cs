@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using MahApps.Metro.Controls;
 
 using BRADEZO.Model;
 using BRADEZO.Properties;
