@@ -228,6 +228,7 @@ namespace BRADEZO.Utility
                 ds.EnforceConstraints = false;
                 dt1.Load(dataReader);
                 dataReader.Close();
+                this.CloseConnection();
             }
             return dt1;
         }
@@ -334,8 +335,9 @@ namespace BRADEZO.Utility
                 psi.RedirectStandardOutput = true;
                 // The password becomes part of the command line, visible to other processes while
                 // the dump runs. The dump is written to the server and database held by this
-                // instance, but without its port.
-                psi.Arguments = string.Format(@"-u{0} -p{1} -h{2} {3}", QuoteArgument(uid), QuoteArgument(password), QuoteArgument(server), QuoteArgument(database));
+                // instance, with its port when it connects over TCP.
+                var portArgument = port == -1 ? "" : " -P" + port;
+                psi.Arguments = string.Format(@"-u{0} -p{1} -h{2}{4} {3}", QuoteArgument(uid), QuoteArgument(password), QuoteArgument(server), QuoteArgument(database), portArgument);
                 psi.UseShellExecute = false;
 
                 Process process = Process.Start(psi);

@@ -134,13 +134,12 @@ namespace BRADEZO.Utility
             int timeout = 120;
             // Timeout is 120 ms with a 32-byte payload; a slow answer counts as not successful.
             PingReply reply = p.Send(Constants.mampdownloadsite, timeout, buffer, options);
-            // Both branches return true, so callers always see a connection.
             if (reply.Status == IPStatus.Success)
             {
                 return true;
             }else
             {
-                return true;
+                return false;
             }
         }
         public static string RandomizeBRIDATIARepositoryServerName()

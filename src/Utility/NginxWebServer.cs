@@ -118,7 +118,7 @@ namespace BRADEZO.Utility
         }
         public void OperationException(Exception exc)
         {
-
+            SimpleLogger.Add2LogDirectlyException(exc);
         }
 
 
