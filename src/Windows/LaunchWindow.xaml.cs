@@ -38,6 +38,7 @@ namespace BRADEZO.Windows
         /// <param name="e"></param>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            new ControlPanel().Show();
             Close();
         }
 
