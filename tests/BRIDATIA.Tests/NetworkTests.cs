@@ -8,15 +8,6 @@ namespace BRIDATIA.Tests
 {
     public class NetworkTests
     {
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         /// <summary>
         /// The web server port is checked first, then MySQL's; only the first busy one is reported.
         /// </summary>
@@ -26,7 +17,7 @@ namespace BRIDATIA.Tests
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var busy = ((IPEndPoint)listener.LocalEndpoint).Port;
-            var free = FreePort();
+            var free = StackFolder.FreePort();
             try
             {
                 var reports = new List<string>();
@@ -61,7 +52,7 @@ namespace BRIDATIA.Tests
             {
                 listener.Stop();
             }
-            Assert.True(NetworkHelper.IsPortAvailable(FreePort()));
+            Assert.True(NetworkHelper.IsPortAvailable(StackFolder.FreePort()));
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using BRADEZO.Utility;
 using Xunit;
 
@@ -28,6 +30,18 @@ namespace BRIDATIA.Tests
         public static string Read(string relativePath)
         {
             return File.ReadAllText(PathOf(relativePath));
+        }
+
+        /// <summary>
+        /// A loopback port that was free a moment ago.
+        /// </summary>
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public static void Delete(string relativeFolder)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using BRADEZO.Utility;
 using Xunit;
@@ -14,17 +13,8 @@ namespace BRIDATIA.Tests
     public class WebServerTests : IDisposable
     {
         private const string PhpVersion = "php8.2.0";
-        private int nginxPort = FreePort();
-        private int phpPort = FreePort();
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
+        private int nginxPort = StackFolder.FreePort();
+        private int phpPort = StackFolder.FreePort();
 
         /// <summary>
         /// Lays out the stack: nginx.exe and php-cgi.exe copies of Debian's programs, their
