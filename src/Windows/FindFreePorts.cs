@@ -134,6 +134,9 @@ namespace BRADEZO.Windows
             BRADEZO.Utility.Settings.SaveAppSetting("CheckForBRIDATIAPro", Convert.ToString(dataContext.CheckForBRIDATIAPro));
             BRADEZO.Utility.Settings.SaveAppSetting("StartPageForBRIDATIA", dataContext.StartPageForBRIDATIA);
             BRADEZO.Utility.Settings.SaveAppSetting("WebServer", dataContext.WebServer);
+            BRADEZO.Utility.Settings.SaveAppSetting("apacheport", Convert.ToString(dataContext.apacheport));
+            BRADEZO.Utility.Settings.SaveAppSetting("nginxport", Convert.ToString(dataContext.nginxport));
+            BRADEZO.Utility.Settings.SaveAppSetting("mysqlport", Convert.ToString(dataContext.mysqlport));
         }
         #endregion
 
