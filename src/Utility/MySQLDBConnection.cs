@@ -124,14 +124,19 @@ namespace BRADEZO.Utility
             //open connection
             if (this.OpenConnection() == true)
             {
-                //create command and assign the query and connection to the command
-                MySqlCommand cmd = new MySqlCommand(query, connection);
+                try
+                {
+                    //create command and assign the query and connection to the command
+                    MySqlCommand cmd = new MySqlCommand(query, connection);
 
-                //Execute command
-                cmd.ExecuteNonQuery();
-
-                //close connection
-                this.CloseConnection();
+                    //Execute command
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    //close connection
+                    this.CloseConnection();
+                }
             }
         }
 
@@ -141,15 +146,20 @@ namespace BRADEZO.Utility
         {
             if (this.OpenConnection() == true)
             {
-                MySqlCommand cmd = new MySqlCommand();
-                cmd.CommandText = query;
-                cmd.Connection = connection;
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand();
+                    cmd.CommandText = query;
+                    cmd.Connection = connection;
 
-                //Execute command
-                cmd.ExecuteNonQuery();
-
-                //close connection
-                this.CloseConnection();
+                    //Execute command
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    //close connection
+                    this.CloseConnection();
+                }
             }
         }
         //Update statement
@@ -159,15 +169,20 @@ namespace BRADEZO.Utility
             // throws instead of returning false.
             if (this.OpenConnection() == true)
             {
-                MySqlCommand cmd = new MySqlCommand();
-                cmd.CommandText = query;
-                cmd.Connection = connection;
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand();
+                    cmd.CommandText = query;
+                    cmd.Connection = connection;
 
-                //Execute command
-                cmd.ExecuteNonQuery();
-
-                //close connection
-                this.CloseConnection();
+                    //Execute command
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    //close connection
+                    this.CloseConnection();
+                }
                 return true;
             }else
             {
@@ -180,9 +195,15 @@ namespace BRADEZO.Utility
         {
             if (this.OpenConnection() == true)
             {
-                MySqlCommand cmd = new MySqlCommand(query, connection);
-                cmd.ExecuteNonQuery();
-                this.CloseConnection();
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand(query, connection);
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    this.CloseConnection();
+                }
             }
         }
         //Execute statement
@@ -190,18 +211,30 @@ namespace BRADEZO.Utility
         {
             if (this.OpenConnection() == true)
             {
-                MySqlCommand cmd = new MySqlCommand(query, connection);
-                cmd.ExecuteNonQuery();
-                this.CloseConnection();
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand(query, connection);
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    this.CloseConnection();
+                }
             }
         }
         public bool Execute(string query, bool check)
         {
             if (this.OpenConnection() == true)
             {
-                MySqlCommand cmd = new MySqlCommand(query, connection);
-                cmd.ExecuteNonQuery();
-                this.CloseConnection();
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand(query, connection);
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    this.CloseConnection();
+                }
                 return true;
             }
             else
@@ -221,14 +254,20 @@ namespace BRADEZO.Utility
             DataTable dt1 = new DataTable();
             if (this.OpenConnection() == true)
             {
-                MySqlCommand cmd = new MySqlCommand(query, connection);
-                MySqlDataReader dataReader = cmd.ExecuteReader();
-                
-                ds.Tables.Add(dt1);
-                ds.EnforceConstraints = false;
-                dt1.Load(dataReader);
-                dataReader.Close();
-                this.CloseConnection();
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand(query, connection);
+                    MySqlDataReader dataReader = cmd.ExecuteReader();
+                    
+                    ds.Tables.Add(dt1);
+                    ds.EnforceConstraints = false;
+                    dt1.Load(dataReader);
+                    dataReader.Close();
+                }
+                finally
+                {
+                    this.CloseConnection();
+                }
             }
             return dt1;
         }
@@ -249,24 +288,29 @@ namespace BRADEZO.Utility
             //Open connection
             if (this.OpenConnection() == true)
             {
-                //Create Command
-                MySqlCommand cmd = new MySqlCommand(query, connection);
-                //Create a data reader and Execute the command
-                MySqlDataReader dataReader = cmd.ExecuteReader();
-
-                //Read the data and store them in the list
-                while (dataReader.Read())
+                try
                 {
-                    list[0].Add(dataReader["id"] + "");
-                    list[1].Add(dataReader["name"] + "");
-                    list[2].Add(dataReader["age"] + "");
+                    //Create Command
+                    MySqlCommand cmd = new MySqlCommand(query, connection);
+                    //Create a data reader and Execute the command
+                    MySqlDataReader dataReader = cmd.ExecuteReader();
+
+                    //Read the data and store them in the list
+                    while (dataReader.Read())
+                    {
+                        list[0].Add(dataReader["id"] + "");
+                        list[1].Add(dataReader["name"] + "");
+                        list[2].Add(dataReader["age"] + "");
+                    }
+
+                    //close Data Reader
+                    dataReader.Close();
                 }
-
-                //close Data Reader
-                dataReader.Close();
-
-                //close Connection
-                this.CloseConnection();
+                finally
+                {
+                    //close Connection
+                    this.CloseConnection();
+                }
 
                 //return list to be displayed
                 return list;
@@ -288,14 +332,19 @@ namespace BRADEZO.Utility
             //Open Connection
             if (this.OpenConnection() == true)
             {
-                //Create Mysql Command
-                MySqlCommand cmd = new MySqlCommand(query, connection);
+                try
+                {
+                    //Create Mysql Command
+                    MySqlCommand cmd = new MySqlCommand(query, connection);
 
-                //ExecuteScalar will return one value
-                Count = int.Parse(cmd.ExecuteScalar() + "");
-
-                //close Connection
-                this.CloseConnection();
+                    //ExecuteScalar will return one value
+                    Count = int.Parse(cmd.ExecuteScalar() + "");
+                }
+                finally
+                {
+                    //close Connection
+                    this.CloseConnection();
+                }
 
                 return Count;
             }
@@ -308,6 +357,7 @@ namespace BRADEZO.Utility
         //Backup
         public void Backup(string filepath)
         {
+            StreamWriter file = null;
             try
             {
                 DateTime Time = DateTime.Now;
@@ -324,7 +374,7 @@ namespace BRADEZO.Utility
                 // Parts are not zero-padded and filepath is joined without a separator, so it must
                 // end in one; 5 March 2024 09:07:03.045 gives "2024-3-5-9-7-3-45.sql".
                 path = filepath+ year + "-" + month + "-" + day + "-" + hour + "-" + minute + "-" + second + "-" + millisecond + ".sql";
-                StreamWriter file = new StreamWriter(path);
+                file = new StreamWriter(path);
 
 
                 ProcessStartInfo psi = new ProcessStartInfo();
@@ -335,9 +385,11 @@ namespace BRADEZO.Utility
                 psi.RedirectStandardOutput = true;
                 // The password becomes part of the command line, visible to other processes while
                 // the dump runs. The dump is written to the server and database held by this
-                // instance, with its port when it connects over TCP.
+                // instance, with its port when it connects over TCP. An empty password leaves the
+                // password flag out, since a bare one makes the dump tool ask for it on the console.
                 var portArgument = port == -1 ? "" : " -P" + port;
-                psi.Arguments = string.Format(@"-u{0} -p{1} -h{2}{4} {3}", QuoteArgument(uid), QuoteArgument(password), QuoteArgument(server), QuoteArgument(database), portArgument);
+                var passwordArgument = string.IsNullOrEmpty(password) ? "" : " -p" + QuoteArgument(password);
+                psi.Arguments = string.Format(@"-u{0}{1} -h{2}{4} {3}", QuoteArgument(uid), passwordArgument, QuoteArgument(server), QuoteArgument(database), portArgument);
                 psi.UseShellExecute = false;
 
                 Process process = Process.Start(psi);
@@ -348,12 +400,16 @@ namespace BRADEZO.Utility
                 output = process.StandardOutput.ReadToEnd();
                 file.WriteLine(output);
                 process.WaitForExit();
-                file.Close();
                 process.Close();
             }
-            catch (IOException ex)
+            catch (Exception ex)
             {
+                // A dump tool that is missing or fails to start is reported here like a file error.
                 Debug.WriteLine(ex.Message.ToString());
+            }
+            finally
+            {
+                file?.Close();
             }
         }
 

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using BRADEZO.Model;
 using BRADEZO.Utility;
+using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace BRIDATIA.Tests
@@ -105,6 +106,37 @@ namespace BRIDATIA.Tests
         {
             Assert.False(new MySQLDBConnection("127.0.0.1", "mysql", "root", "wrong", 3306).TestConnection());
             Assert.Equal(-1, new MySQLDBConnection("127.0.0.1", "mysql", "root", "", 1).Count("SELECT 1"));
+        }
+
+        /// <summary>
+        /// A failing statement, or a count that is no number, leaves the instance's connection closed
+        /// for the next call.
+        /// </summary>
+        [Fact]
+        public void FailingStatementsLeaveTheInstanceUsable()
+        {
+            var connection = new MySQLDBConnection();
+            Assert.Throws<MySqlException>(() => connection.Insert("INSERT INTO no_such_table VALUES (1)"));
+            Assert.Throws<FormatException>(() => connection.Count("SELECT NULL"));
+            Assert.Equal(1, connection.Count("SELECT 1"));
+        }
+
+        /// <summary>
+        /// Without the dump tool on the path the backup ends quietly, its file left empty.
+        /// </summary>
+        [Fact]
+        public void BackupWithoutTheDumpToolEndsQuietly()
+        {
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", StackFolder.PathOf("backup"));
+            try
+            {
+                Assert.Equal("", Backup(new MySQLDBConnection()));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
 
         private static string Backup(MySQLDBConnection connection)
