@@ -52,19 +52,24 @@ namespace BRADEZO.Utility
                 {
                     string PHPCommand = "bin\\php\\" + this.PhpVersion + "\\php-cgi.exe";
                     // php-cgi listens with -b on PhpHost:PhpCGIPort; nginx.conf has to point at
-                    // that same address.
-                    string PHPArgs = string.Format(" -b {0}:{1}", this.PhpHost, this.PhpCGIPort) + " -c " + this.PhpConf;
+                    // that same address. The php.ini path is quoted, as it may hold spaces.
+                    string PHPArgs = string.Format(" -b {0}:{1}", this.PhpHost, this.PhpCGIPort) + " -c \"" + this.PhpConf + "\"";
                     // PHP is started before nginx so the FastCGI backend exists when nginx begins
                     // serving.
                     int phpcgi_pid = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), PHPCommand, PHPArgs, null);
-                    // nginx is given its conf path with forward slashes and its own folder as
-                    // working directory, where it resolves relative paths.
-                    int nginx_pid = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), "bin\\nginx\\nginx.exe", " -c " + FileManager.ChangeBackSlashToSlash(Settings.GetBaseBridatiaPath() + Constants.mainconfPath + "nginx/nginx.conf"), Settings.GetBaseBridatiaPath() + "bin\\nginx\\");
+                    // nginx is given its conf path quoted, with forward slashes, and its own folder
+                    // as working directory, where it resolves relative paths.
+                    int nginx_pid = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), "bin\\nginx\\nginx.exe", " -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseBridatiaPath() + Constants.mainconfPath + "nginx/nginx.conf\""), Settings.GetBaseBridatiaPath() + "bin\\nginx\\");
                     this.OperationSuccess();
                 }catch(Exception exc)
                 {
                     this.OperationException(exc);
                 }
+            }
+            else
+            {
+                // Already running counts as started, so the queued next operation still runs.
+                this.OperationSuccess();
             }
         }
 
@@ -106,8 +111,8 @@ namespace BRADEZO.Utility
 
 
         /// <summary>
-        /// After success the next queued operation is started; a failed or throwing start never
-        /// runs it.
+        /// After success, or a start that finds the server already running, the next queued
+        /// operation is started; a failed or throwing start never runs it.
         /// </summary>
         public void OperationSuccess()
         {

@@ -18,7 +18,8 @@ namespace BRIDATIA.Tests
 
         /// <summary>
         /// Lays out the stack: nginx.exe and php-cgi.exe copies of Debian's programs, their
-        /// configs with absolute paths, and a page that adds two numbers.
+        /// configs with absolute paths, quoted, a page that adds two numbers and one that names the
+        /// php.ini in use.
         /// </summary>
         private NginxWebServer MakeStack(bool withNginx)
         {
@@ -33,14 +34,14 @@ namespace BRIDATIA.Tests
             File.Copy("/usr/bin/php-cgi", StackFolder.PathOf("bin\\php\\" + PhpVersion + "\\php-cgi.exe"), true);
             var phpIni = StackFolder.Write("conf\\" + PhpVersion + "\\php.ini", "cgi.force_redirect = 0\n");
             StackFolder.Write("conf\\nginx\\nginx.conf",
-                "pid " + StackFolder.PathOf(Constants.NginxProcessPidPath) + ";\n" +
-                "error_log " + basePath + "logs/nginx_error.log;\n" +
+                "pid \"" + StackFolder.PathOf(Constants.NginxProcessPidPath) + "\";\n" +
+                "error_log \"" + basePath + "logs/nginx_error.log\";\n" +
                 "events { }\n" +
                 "http {\n" +
                 "    access_log off;\n" +
                 "    server {\n" +
                 "        listen 127.0.0.1:" + nginxPort + ";\n" +
-                "        root " + basePath + "www;\n" +
+                "        root \"" + basePath + "www\";\n" +
                 "        location ~ \\.php$ {\n" +
                 "            fastcgi_pass 127.0.0.1:" + phpPort + ";\n" +
                 "            fastcgi_param SCRIPT_FILENAME $document_root$fastcgi_script_name;\n" +
@@ -50,6 +51,7 @@ namespace BRIDATIA.Tests
                 "    }\n" +
                 "}\n");
             StackFolder.Write("www\\sum.php", "<?php echo $_GET['a'] + $_GET['b'];");
+            StackFolder.Write("www\\ini.php", "<?php echo php_ini_loaded_file();");
             return new NginxWebServer("127.0.0.1", nginxPort, phpPort, PhpVersion, phpIni);
         }
 
@@ -86,6 +88,7 @@ namespace BRIDATIA.Tests
             Assert.True(WaitFor(server.IsRunning));
             var url = "http://127.0.0.1:" + nginxPort + "/sum.php?a=19&b=23";
             Assert.True(WaitFor(() => Get(url) == "42"));
+            Assert.Equal(StackFolder.PathOf("conf\\" + PhpVersion + "\\php.ini"), Get("http://127.0.0.1:" + nginxPort + "/ini.php"));
 
             server.StopProcesses();
             KillPhpCgi();
@@ -104,6 +107,51 @@ namespace BRIDATIA.Tests
             Assert.False(nextRan);
             Assert.Contains("----Exception------", StackFolder.Read("logs\\debug.log"));
             Assert.False(server.IsRunning());
+        }
+
+        /// <summary>
+        /// The same start and stop with the program in a folder whose path holds a space: a copy of
+        /// the test's folder, loaded as the base folder of a second application domain.
+        /// </summary>
+        [Fact]
+        public void ServerStartsFromAFolderWithASpace()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "bridatia stack") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(folder);
+            foreach (var file in Directory.GetFiles(Settings.GetBaseBridatiaPath()))
+            {
+                File.Copy(file, folder + Path.GetFileName(file), true);
+            }
+            var domain = AppDomain.CreateDomain("bridatia stack", null, new AppDomainSetup
+            {
+                ApplicationBase = folder,
+                ConfigurationFile = folder + "BRIDATIA.Tests.dll.config"
+            });
+            try
+            {
+                domain.DoCallBack(StartAndStopInThisDomain);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private static void StartAndStopInThisDomain()
+        {
+            using (var test = new WebServerTests())
+            {
+                try
+                {
+                    test.StartedServerAnswersPhpPagesUntilStopped();
+                }
+                catch (Exception e)
+                {
+                    // Assertion exceptions don't cross domains; their text does.
+                    throw new Exception(e.ToString());
+                }
+            }
         }
 
         /// <summary>
