@@ -125,7 +125,7 @@ namespace BRADEZO.Utility
 
         public static bool CheckIfInternetConnectionIsOn()
         {
-            Ping p = new Ping();
+            using Ping p = new Ping();
             PingOptions options = new PingOptions();
             options.DontFragment = true;
             string data = string.Empty;
@@ -153,7 +153,7 @@ namespace BRADEZO.Utility
 
         public static bool CheckIfLocalPortIsOpen(int port)
         {
-            var tcpClient = new TcpClient();
+            using var tcpClient = new TcpClient();
             try
             { 
                 tcpClient.Connect("127.0.0.1", port);

@@ -303,8 +303,9 @@ namespace BRADEZO.Utility
         {
             int Id = p;
             String Query = String.Format("SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = {0}", Id);
-            ManagementObjectSearcher Searcher = new ManagementObjectSearcher(@"root\CIMV2", Query);
-            ManagementObjectCollection.ManagementObjectEnumerator Results = Searcher.Get().GetEnumerator();
+            using ManagementObjectSearcher Searcher = new ManagementObjectSearcher(@"root\CIMV2", Query);
+            using ManagementObjectCollection Collection = Searcher.Get();
+            using ManagementObjectCollection.ManagementObjectEnumerator Results = Collection.GetEnumerator();
                    
             if (Results.MoveNext()) 
             {
@@ -447,9 +448,9 @@ namespace BRADEZO.Utility
         /// </summary>
         public static void KillProcessAndChildren (int pid)
         { 
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher
           ("Select * From Win32_Process Where ParentProcessID=" + pid);
-            ManagementObjectCollection moc = searcher.Get();
+            using ManagementObjectCollection moc = searcher.Get();
             foreach (ManagementObject mo in moc)
             {
                 KillProcessAndChildren(Convert.ToInt32(mo["ProcessID"]));

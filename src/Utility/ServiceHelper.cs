@@ -111,7 +111,7 @@ namespace BRADEZO.Utility
         {
             try
             {
-                var sc = new ServiceController
+                using var sc = new ServiceController
                 {
                     ServiceName = serviceName
                 };
@@ -135,7 +135,7 @@ namespace BRADEZO.Utility
         {
             try
             {
-                var sc = new ServiceController();
+                using var sc = new ServiceController();
 
                 sc.ServiceName = serviceName;
                 var status = sc.Status.ToString();
@@ -184,7 +184,7 @@ namespace BRADEZO.Utility
         {
                 try
                 {
-                    var sc = new ServiceController();
+                    using var sc = new ServiceController();
 
                     sc.ServiceName = serviceName;
 
@@ -194,9 +194,9 @@ namespace BRADEZO.Utility
                     {
                         sc.Stop();
 
-                        // There is no timeout here, so this blocks until the service reports
-                        // Stopped.
-                        sc.WaitForStatus(ServiceControllerStatus.Stopped);
+                        // A service that has not reported Stopped within Constants.serviceruntimeout
+                        // seconds makes WaitForStatus throw, which goes to the handler.
+                        sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, Constants.serviceruntimeout));
 
                         if (request != null) request();
                         return true;
@@ -219,7 +219,7 @@ namespace BRADEZO.Utility
         {
             try
             {
-                var sc = new ServiceController();
+                using var sc = new ServiceController();
 
                 sc.ServiceName = serviceName;
 
@@ -229,7 +229,7 @@ namespace BRADEZO.Utility
                 {
                     sc.Stop();
 
-                    sc.WaitForStatus(ServiceControllerStatus.Stopped);
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, Constants.serviceruntimeout));
 
                     if (request != null) request();
                 }
@@ -244,19 +244,15 @@ namespace BRADEZO.Utility
 
         public static bool CheckServiceInstalled(String servicename)
         {
-            var sc = new ServiceController();
+            using var sc = new ServiceController();
 
             try
             {
                 sc.ServiceName = servicename;
                 var status = sc.Status.ToString();
-                // Any state other than Running or Stopped, such as a pending or paused state, is
-                // reported as not installed. A missing service throws InvalidOperationException
-                // and also gives false.
-                if (status == "Running" || status == "Stopped")
-                {
-                    return true;
-                }
+                // A status in any state, pending or paused included, means installed. A missing
+                // service throws InvalidOperationException and gives false.
+                return true;
             }
             catch (InvalidOperationException e)
             {

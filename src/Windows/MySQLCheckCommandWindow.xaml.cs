@@ -230,7 +230,7 @@ namespace BRADEZO.Windows
                 var lastItemIndex = lstCommandLines.Items.Count;
                 // Selecting the last item and scrolling to it keeps the newest output line in
                 // view.
-                if (lastItemIndex > 1)
+                if (lastItemIndex > 0)
                 {
                     lstCommandLines.SelectedIndex = lastItemIndex - 1;
                     lstCommandLines.ScrollIntoView(lstCommandLines.Items[lstCommandLines.Items.Count - 1]);
