@@ -93,8 +93,6 @@ namespace BRADEZO.Utility
         {
             try
             {
-                bool IsPortFree = true;
-
                 IPGlobalProperties ipGlobalProp = IPGlobalProperties.GetIPGlobalProperties();
                 System.Net.IPEndPoint[] tcpListenerPorts = ipGlobalProp.GetActiveTcpListeners();
 
@@ -102,8 +100,7 @@ namespace BRADEZO.Utility
                 {
                     if (tcpEndPoint.Port == port)
                     {
-                        IsPortFree = false;
-                        return IsPortFree;
+                        return false;
                     }
                 }
                 return true;

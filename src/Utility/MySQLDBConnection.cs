@@ -35,7 +35,6 @@ namespace BRADEZO.Utility
 
         public MySQLDBConnection()
         {
-            AppSettings model = new AppSettings();
             this.server = "127.0.0.1";
             this.port = 3306;
             this.database = "mysql";

@@ -56,10 +56,10 @@ namespace BRADEZO.Utility
                     string PHPArgs = string.Format(" -b {0}:{1}", this.PhpHost, this.PhpCGIPort) + " -c \"" + this.PhpConf + "\"";
                     // PHP is started before nginx so the FastCGI backend exists when nginx begins
                     // serving.
-                    int phpcgi_pid = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), PHPCommand, PHPArgs, null);
+                    ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), PHPCommand, PHPArgs, null);
                     // nginx is given its conf path quoted, with forward slashes, and its own folder
                     // as working directory, where it resolves relative paths.
-                    int nginx_pid = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), "bin\\nginx\\nginx.exe", " -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseBridatiaPath() + Constants.mainconfPath + "nginx/nginx.conf\""), Settings.GetBaseBridatiaPath() + "bin\\nginx\\");
+                    ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), "bin\\nginx\\nginx.exe", " -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseBridatiaPath() + Constants.mainconfPath + "nginx/nginx.conf\""), Settings.GetBaseBridatiaPath() + "bin\\nginx\\");
                     this.OperationSuccess();
                 }catch(Exception exc)
                 {
@@ -92,7 +92,7 @@ namespace BRADEZO.Utility
             {
                 // Stop is sent through nginx -s stop using the same conf as at start, so nginx
                 // finds its own pid file.
-                int stopcommand_pid = ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), "bin\\nginx\\nginx.exe", " -s stop -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseBridatiaPath() + Constants.mainconfPath + "nginx/nginx.conf\""), Settings.GetBaseBridatiaPath() + "bin\\nginx\\");
+                ProcessStartHelper.DoShellExecuteCommandProcessIDBlockUI(Settings.GetBaseBridatiaPath(), "bin\\nginx\\nginx.exe", " -s stop -c \"" + FileManager.ChangeBackSlashToSlash(Settings.GetBaseBridatiaPath() + Constants.mainconfPath + "nginx/nginx.conf\""), Settings.GetBaseBridatiaPath() + "bin\\nginx\\");
 
                 // Every php-cgi process on the machine is killed with its children, not only the
                 // one this class started.

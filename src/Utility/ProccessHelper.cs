@@ -65,13 +65,11 @@ namespace BRADEZO.Utility
                     procpath = FileManager.ChangeSlashToBackSlash(mysqldatadir);
 
                 var procfiles = FileManager.GetAllFileNamesFromDirectoryWithFileMask(procpath, "*.pid");
-                string ProcPidFile = "";
                 // The first *.pid file that parses wins; the order of files decides when several
                 // exist.
                 foreach (var procfile in procfiles)
                 {
-                    ProcPidFile = procfile;
-                    var currentprocpath = procpath + ProcPidFile;
+                    var currentprocpath = procpath + procfile;
                     if (FileManager.FileExists(currentprocpath))
                     {
                         int procId = 0;
@@ -198,7 +196,7 @@ namespace BRADEZO.Utility
         {
             try
             {
-                var pid = (long)0;
+                long pid = 0;
                 // With the check on, no readable pid means not running, before any process is
                 // listed.
                 if(checkLatestProcID)
@@ -299,10 +297,9 @@ namespace BRADEZO.Utility
         /// Returns null when the parent has already exited, and throws when WMI has no entry for
         /// the given id.
         /// </summary>
-        public static Process GetParentProcessById(int p)
+        public static Process GetParentProcessById(int pid)
         {
-            int Id = p;
-            String Query = String.Format("SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = {0}", Id);
+            String Query = String.Format("SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = {0}", pid);
             using ManagementObjectSearcher Searcher = new ManagementObjectSearcher(@"root\CIMV2", Query);
             using ManagementObjectCollection Collection = Searcher.Get();
             using ManagementObjectCollection.ManagementObjectEnumerator Results = Collection.GetEnumerator();

@@ -118,8 +118,6 @@ namespace BRADEZO.Utility
             if (logmessages)
             {
 
-                string filename = Settings.GetGeneralBRIDATIALogsFolder() + "directlog.log";
-
                 Add2LogDirectly(DateTime.Now.ToString());
                 Add2LogDirectly("\n----Exception------\n");
 

@@ -48,7 +48,7 @@ namespace BRADEZO.Windows
                 return CheckAndProvideNewPorts();
             });
 
-            var taskFinishing = task.ContinueWith((continuation) =>
+            task.ContinueWith((continuation) =>
             {
                 // Reading Result rethrows any exception from the scan as an AggregateException on
                 // the UI thread. If the list is empty, the prompt still appears with only its
