@@ -14,11 +14,11 @@ namespace BRADEZO.Utility
     {
         private int port;
 
-        public NginxWebServer(string host, int nginxport,int port, string phpversion,string confpath)
+        public NginxWebServer(string host, int nginxport,int phpcgiport, string phpversion,string confpath)
         {
             this.PhpHost = host;
             this.port = nginxport;
-            this.PhpCGIPort = port;
+            this.PhpCGIPort = phpcgiport;
             this.PhpVersion = phpversion;
             this.PhpConf = confpath;
         }

@@ -106,8 +106,8 @@ namespace BRADEZO.Utility
                         {
                             // GetParentProcessById throws when WMI finds nothing, which the outer
                             // catch turns into false.
-                            var parProcss = GetParentProcessById(prc.Id);
-                            if (parProcss != null)
+                            var parentProcess = GetParentProcessById(prc.Id);
+                            if (parentProcess != null)
                             {
                                 // The process whose id equals ParentId sets childFound; true needs
                                 // both it and some other process whose parent is named as Apache.
@@ -115,7 +115,7 @@ namespace BRADEZO.Utility
                                 {
                                     childFound = true;
                                 }
-                                else if (parProcss.ProcessName == Constants.PROC_APACHE)
+                                else if (parentProcess.ProcessName == Constants.PROC_APACHE)
                                 {
                                     parentFound = true;
                                 }
@@ -153,10 +153,10 @@ namespace BRADEZO.Utility
                     {
                         foreach(Process prc in processlist)
                         {
-                            var parProcss = GetParentProcessById(prc.Id);
-                            if(parProcss!=null)
+                            var parentProcess = GetParentProcessById(prc.Id);
+                            if(parentProcess!=null)
                             {
-                                if(parProcss.ProcessName == Constants.PROC_APACHE)
+                                if(parentProcess.ProcessName == Constants.PROC_APACHE)
                                 {
                                     // When several processes fit, the last one enumerated wins.
                                     foundChild = true;

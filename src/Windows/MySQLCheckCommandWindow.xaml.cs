@@ -227,12 +227,12 @@ namespace BRADEZO.Windows
         {
             try
             {
-                var lastItemIndex = lstCommandLines.Items.Count;
+                var itemCount = lstCommandLines.Items.Count;
                 // Selecting the last item and scrolling to it keeps the newest output line in
                 // view.
-                if (lastItemIndex > 0)
+                if (itemCount > 0)
                 {
-                    lstCommandLines.SelectedIndex = lastItemIndex - 1;
+                    lstCommandLines.SelectedIndex = itemCount - 1;
                     lstCommandLines.ScrollIntoView(lstCommandLines.Items[lstCommandLines.Items.Count - 1]);
                 }
             }
